@@ -1,0 +1,28 @@
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Media.Animation;
+
+namespace TwiceRestart
+{
+    public class App : Application
+    {
+        [DebuggerNonUserCode(), System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent()
+        {
+
+            this.StartupUri = new System.Uri("MainWindow.xaml", System.UriKind.Relative);
+        }
+
+
+        [STAThread(), DebuggerNonUserCode(), System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public static void Main()
+        {
+            // Main is written by hand so StartupUri is set before Run opens the main window.
+            var app = new App();
+            app.InitializeComponent();
+            app.Run();
+        }
+
+    }
+}
