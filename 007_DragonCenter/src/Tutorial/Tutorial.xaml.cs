@@ -14,7 +14,7 @@ namespace Dragon_Center.Tutorial
 
         public Tutorial()
         {
-
+            InitializeComponent();
         }
 
         /// <summary>

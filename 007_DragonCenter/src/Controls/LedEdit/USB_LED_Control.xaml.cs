@@ -30,6 +30,9 @@ namespace Dragon_Center.Controls.LedEdit
             }
 
             InitializeComponent();
+            listbox_tabs.SelectedIndex = Settings.Default.Usb_LED_2_Mode;
+            LightCB.Tag = Settings.Default.Usb_LED_2_All_right;
+            HalfLight_CB.Tag = Settings.Default.Usb_LED_2_half_right;
 
             listbox_tabs.SelectionChanged += listbox_tabs_SelectionChanged;
             // Called once by hand so the saved mode and driver state match the XAML default index
