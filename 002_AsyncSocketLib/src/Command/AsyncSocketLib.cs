@@ -6,7 +6,7 @@ namespace AsyncSocketLib.Command
     /// Handles performance-monitor messages. Request codes sit in the low range and each matching
     /// result code is the request plus 0x10, so 0x00 pairs with 0x10 and 0x01 with 0x11.
     /// </summary>
-    public class PerformanceMonitor : AsyncSocketLib.Command.Commands
+    public class PerformanceMonitor : Commands
     {
         /// <summary>
         /// The underlying type is int, but every value fits in one byte because
@@ -169,7 +169,7 @@ namespace AsyncSocketLib.Command
     /// Handles remote mouse and keyboard, slide-show and media-player messages. Several cases reuse
     /// values stored on this instance from earlier messages when the current payload is short.
     /// </summary>
-    public class RemoteControlParameters : AsyncSocketLib.Command.Commands
+    public class RemoteControlParameters : Commands
     {
         public enum Type : int
         {
@@ -509,7 +509,7 @@ namespace AsyncSocketLib.Command
     /// Handles screenshot messages. The PC acts only on the request, and an incoming result is
     /// ignored.
     /// </summary>
-    public class ScreenShot : AsyncSocketLib.Command.Commands
+    public class ScreenShot : Commands
     {
         public enum Type : int
         {
@@ -600,7 +600,7 @@ namespace AsyncSocketLib.Command
     /// Handles system-information messages, using the same request and result layout as the other
     /// command classes.
     /// </summary>
-    public class SystemInfo : AsyncSocketLib.Command.Commands
+    public class SystemInfo : Commands
     {
         public enum Type : int
         {
@@ -698,7 +698,7 @@ namespace AsyncSocketLib.Command
     /// Handles system tuner messages: profile names, current settings, applying settings, Nahimic
     /// modes and profile icons.
     /// </summary>
-    public class SystemTuner : AsyncSocketLib.Command.Commands
+    public class SystemTuner : Commands
     {
         public enum Type : int
         {
@@ -833,7 +833,7 @@ namespace AsyncSocketLib.Command
                 // This result goes out through the send-message event instead of the tuner event,
                 // so it reaches whatever sends data to the phone.
                 case (byte)Type.ST_SET_SETTINGS_RST:
-                    OnSocketSendMessage(new SocketSendMessageEventArgs() { ClientIP = clientIP, Message = "ST_SET_SETTINGS_RST" });
+                    OnSocketSendMessage(new SocketSendMessageEventArgs() { IsSendFromServer = true, ClientIP = clientIP, Group = (byte)Commands.CmdGroup.SystemTuner, Type = (byte)Type.ST_SET_SETTINGS_RST, Data = new byte[] { (byte)Data_SetUpResult }, Message = "ST_SET_SETTINGS_RST" });
                     break;
 
                 case (byte)Type.ST_NAHIMIC_REQ:
@@ -900,7 +900,7 @@ namespace AsyncSocketLib.Command
     /// Handles voice messages. The phone sends the recognized text as UTF-8, and the PC raises an
     /// event with it.
     /// </summary>
-    public class VoiceControl : AsyncSocketLib.Command.Commands
+    public class VoiceControl : Commands
     {
         public enum Type : int
         {
