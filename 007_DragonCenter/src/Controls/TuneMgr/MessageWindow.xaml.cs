@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
-using Target_System;
 
 namespace Dragon_Center.Controls.TuneMgr
 {

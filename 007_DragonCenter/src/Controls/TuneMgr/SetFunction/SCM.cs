@@ -484,9 +484,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
             return hr;
         }
         /// <summary>
-        /// Enum overload. Unlike the string overload, it does not check for the -1 read failure. A
-        /// failed read ORed with a bit still gives -1, and a failed read ANDed with a mask gives
-        /// the mask itself. Either value is then written.
+        /// Enum overload. Like the string overload, it returns without writing when the read fails
+        /// (-1), so neither -1 nor a bare mask reaches the EC.
         /// </summary>
         public static void SetWMIValue(ControlType CT, bool OnOff, int int_Volume = 0)
         {
@@ -501,6 +500,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 0;
                     tmp_ControlClass = "System";
                     OriValue = LoadWMIValue("PELRAVEL_System", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     OriValue = (OnOff) ? OriValue | 0x4 : OriValue & (0xFB);
                     break;
 
@@ -508,6 +509,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 2;
                     tmp_ControlClass = "Device";
                     OriValue = LoadWMIValue("PELRAVEL_Device", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     OriValue = (OnOff) ? OriValue | 0x80 : OriValue & (0x7F);
                     break;
 
@@ -515,6 +518,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 0;
                     tmp_ControlClass = "Device";
                     OriValue = LoadWMIValue("PELRAVEL_Device", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     OriValue = (OnOff) ? OriValue | 0x2 : OriValue & (0xFD);
                     break;
 
@@ -522,6 +527,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 0;
                     tmp_ControlClass = "Device";
                     OriValue = LoadWMIValue("PELRAVEL_Device", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     OriValue = (OnOff) ? OriValue | 0x8 : OriValue & (0xF7);
                     break;
 
@@ -530,6 +537,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 0;
                     tmp_ControlClass = "Device";
                     OriValue = LoadWMIValue("PELRAVEL_Device", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     OriValue = (OnOff) ? OriValue | 0x1 : OriValue & (0xFE);
                     break;
 
@@ -538,6 +547,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 0;
                     tmp_ControlClass = "Software";
                     OriValue = LoadWMIValue("PELRAVEL_Software", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     // Turning this off writes 0, which clears the whole byte rather than one bit.
                     OriValue = (OnOff) ? OriValue | 0x01 : 0;
                     break;
@@ -546,6 +557,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 4;
                     tmp_ControlClass = "System";
                     OriValue = LoadWMIValue("PELRAVEL_System", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     // Graphics_switch ignores OnOff. It always clears the low two bits and then
                     // sets bit 0.
                     OriValue = OriValue & (0xFC);
@@ -562,6 +575,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     tmp_ControlIndex = 2;
                     tmp_ControlClass = "Device";
                     OriValue = LoadWMIValue("PELRAVEL_Device", tmp_ControlIndex);
+                    if (OriValue == -1)
+                        return;
                     OriValue = (OnOff) ? OriValue | 0x40 : OriValue & (0xBF);
                     break;
                 case ControlType.Set_Volume:

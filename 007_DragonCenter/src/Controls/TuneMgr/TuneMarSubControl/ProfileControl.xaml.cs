@@ -12,6 +12,7 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using Microsoft.Win32;
 using gma.System.Windows;
+using Dragon_Center.Libraries;
 using KeyboardCodeProcess;
 using Newtonsoft.Json;
 
@@ -119,6 +120,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                     tuneMer.Power_Options_GUID = Dragon_Center.Properties.Settings.Default.ECO_GUID;
                 }
             }
+            shift_PowerEvent();
         }
 
         public void shift_PowerEvent()
@@ -497,7 +499,6 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                                 int profileIndex = 0;
                                 foreach (string key in tuneMer.HotkeyList)
                                 {
-                                    profileIndex++;
                                     // hookHotkey is the key names joined with no separator, for
                                     // example "Ctrl" then "1" gives "Ctrl1", so entries in
                                     // HotkeyList are compared in that form and not as the
@@ -521,6 +522,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                                         tuneMer.Profile[profileIndex].Hotkey3 = "";
                                         tuneMer.HotkeyCurrentProfile = "";
                                     }
+                                    profileIndex++;
                                 }
                                 hookHotkey = "";
                             }
@@ -642,6 +644,44 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 tuneMer.SaveProfileIcon(path);
                 uxImagePathTB.Text = path;
             }
+        }
+
+        private void btn_apply_Click(object sender, RoutedEventArgs e)
+        {
+            tuneMer.SaveProfile();
+        }
+
+        private void btn_Reset_Click(object sender, RoutedEventArgs e)
+        {
+            tuneMer.ResetProfile();
+        }
+
+        private void btn_apply_Copy_Click(object sender, RoutedEventArgs e)
+        {
+            if (comboBox.SelectedIndex < 0) return;
+            tuneMer.FileCommand(comboBox.SelectedIndex);
+            if (((MainWindow)Application.Current.MainWindow).PELRAVEL_SocketStatus == MainWindow.SocketStatus.Successful)
+                ((MainWindow)Application.Current.MainWindow).PELRAVEL_Socket_SystemTuner_ST_GET_SETTINGS_REQ();
+        }
+
+        /// <summary>
+        /// The Wi-Fi, Bluetooth, keyboard-lock, ECO and webcam switches; each one's Tag is its SCM
+        /// key. Wi-Fi and Bluetooth also switch Windows' radio.
+        /// </summary>
+        private void SCM_Switch_Click(object sender, RoutedEventArgs e)
+        {
+            var button = (System.Windows.Controls.Primitives.ToggleButton)sender;
+            bool on = button.IsChecked == true;
+            var radioState = on ? DEVICE_RADIO_STATE.DRS_RADIO_ON : DEVICE_RADIO_STATE.DRS_SW_RADIO_OFF;
+            try
+            {
+                if ((string)button.Tag == "Wi-Fi")
+                    SCM.SetWlanRadioStatus(radioState);
+                else if ((string)button.Tag == "Bluetooth")
+                    SCM.SetBTRadioStatus(radioState);
+            }
+            catch { }
+            SCM.SetWMIValue((string)button.Tag, on);
         }
     }
 }
