@@ -12,10 +12,10 @@ using Dragon_Center.Properties;
 namespace Dragon_Center
 {
     /// <summary>
-    /// What the Tune page sets on the main window: the tuner state sent to the phone, the title
-    /// image of the active profile, the VR tool window, and the per-core overclock
-    /// ratios that go to the overclock helper (010). The helper is started with this window's
-    /// handle, answers 12015 with its own handle when ready, and takes one message per core.
+    /// What the Tune page sets on the main window: the tuner state sent to the phone, commands to
+    /// local services, the title image of the active profile, the VR tool window, and the per-core
+    /// overclock ratios that go to the overclock helper (010). The helper is started with this
+    /// window's handle, answers 12015 with its own handle when ready, and takes one message per core.
     /// </summary>
     public partial class MainWindow
     {
@@ -48,11 +48,24 @@ namespace Dragon_Center
             m_PELRAVELSocket.ServerSendMessage("", (byte)AsyncSocketLib.Commands.CmdGroup.SystemTuner, (byte)SystemTuner.Type.ST_GET_SETTINGS_RST, data);
         }
 
+        /// <summary>Sends a command to a local service as an HTTP GET; the reply is read and dropped.</summary>
+        public void HttpWebCommand(string url)
+        {
+            try
+            {
+                var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
+                using (var response = request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    reader.ReadToEnd();
+            }
+            catch (System.Net.WebException) { }
+        }
+
         /// <summary>Shows the active profile's icon in the title bar; none outside profile mode.</summary>
         public void TitleImage()
         {
             var tuneMer = Application.Current.FindResource("TuneMgrDataSource") as TuneMgr;
-            string icon = tuneMer.IsProfileStatus ? tuneMer.Profile[tuneMer.ProfileIndex].IconPath : "";
+            string icon = tuneMer.IsProfileStatus && tuneMer.ProfileIndex >= 0 ? tuneMer.Profile[tuneMer.ProfileIndex].IconPath : "";
             Icon = File.Exists(icon) ? new BitmapImage(new Uri(Path.GetFullPath(icon))) : null;
         }
 

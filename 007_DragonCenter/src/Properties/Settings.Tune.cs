@@ -126,5 +126,37 @@ namespace Dragon_Center.Properties
             get { return (string)this["CurrentProfile"]; }
             set { this["CurrentProfile"] = value; }
         }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool MemoryBoost
+        {
+            get { return (bool)this["MemoryBoost"]; }
+            set { this["MemoryBoost"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool ActiveX_DESK
+        {
+            get { return (bool)this["ActiveX_DESK"]; }
+            set { this["ActiveX_DESK"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool ActiveX_USB
+        {
+            get { return (bool)this["ActiveX_USB"]; }
+            set { this["ActiveX_USB"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("True")]
+        public bool QC_show
+        {
+            get { return (bool)this["QC_show"]; }
+            set { this["QC_show"] = value; }
+        }
     }
 }

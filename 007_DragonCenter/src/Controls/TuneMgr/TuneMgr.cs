@@ -4,6 +4,7 @@ using HardwareControl;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -31,7 +32,7 @@ namespace Dragon_Center.Controls.TuneMgr
         public TuneMgr()
         {
             var settings = Properties.Settings.Default;
-            Profile = JsonConvert.DeserializeObject<List<TuneProfile>>(settings.Profiles ?? "") ?? new List<TuneProfile>();
+            Profile = JsonConvert.DeserializeObject<ObservableCollection<TuneProfile>>(settings.Profiles ?? "") ?? new ObservableCollection<TuneProfile>();
             while (Profile.Count < ProfileCount)
                 Profile.Add(new TuneProfile { Name = "Profile " + (Profile.Count + 1) });
             defauleStatusProfile = JsonConvert.DeserializeObject<TuneProfile>(settings.CurrentProfile ?? "")
@@ -44,6 +45,10 @@ namespace Dragon_Center.Controls.TuneMgr
             IsSupport_CPU_OverClock = File.Exists(OverClockPath);
             Is_Support_GPU = File.Exists(GpuControlPath);
             IsSupportOC = (IsSupport_CPU_OverClock || Is_Support_GPU) ? Visibility.Visible : Visibility.Collapsed;
+            Is_CPU_OC = IsSupport_CPU_OverClock ? Visibility.Visible : Visibility.Collapsed;
+            Is_GPU_OC = Is_Support_GPU ? Visibility.Visible : Visibility.Collapsed;
+            TurboAdvModeVisible = IsSupportOC;
+            BasicTurbo_OverClock = new BasicTurbo();
             SCM.InitialRadioManager();
             editIndex = 0;
             editProfile = Profile[0].Clone();
@@ -60,6 +65,54 @@ namespace Dragon_Center.Controls.TuneMgr
         public Visibility IsSupportAdobe { get; set; } = Visibility.Collapsed;
         public Visibility IsSupportPanelOC { get; set; } = Visibility.Collapsed;
         public Visibility VR_Visible { get; set; } = Visibility.Visible;
+        public bool IsSupport_X_Booost { get; set; }
+
+        // The overclock page (TurboAdvancedMode_Fan19): shown on machines with the overclock
+        // helpers; its CPU and GPU tabs by which helper is there.
+        public bool Is_N19_CPU => IsSupport_CPU_OverClock;
+        public Visibility TurboAdvModeVisible { get; }
+        public Visibility TurboProfileVisible { get; set; } = Visibility.Collapsed;
+        public Visibility Is_CPU_OC { get; }
+        public Visibility Is_GPU_OC { get; }
+        /// <summary>True while values are loaded rather than chosen, so the core order is not forced.</summary>
+        public bool IsAutoSave { get; set; }
+        public BasicTurbo BasicTurbo_OverClock { get; }
+
+        /// <summary>The machine's own (not overclocked) values: the CPU ratio from its clock, no GPU offsets.</summary>
+        public class BasicTurbo
+        {
+            public int CPU_Core { get; } = MaxClockRatio();
+            public int GPU_Core { get; }
+            public int GPU_VRAM { get; }
+
+            private static int MaxClockRatio()
+            {
+                try
+                {
+                    using (var searcher = new System.Management.ManagementObjectSearcher("SELECT MaxClockSpeed FROM Win32_Processor"))
+                        foreach (var cpu in searcher.Get())
+                            return Convert.ToInt32(cpu["MaxClockSpeed"]) / 100;
+                }
+                catch { }
+                return 40;
+            }
+        }
+
+        /// <summary>Keeps the current state's overclock values and applies them when the shift is overclock.</summary>
+        public void ApplyCurrentOverClock()
+        {
+            DefauleStatusProfile = DefauleStatusProfile;
+            if (!IsProfileStatus && Shift_Data.CurrentShiftType == Shift.ShiftType.OverClock)
+                ApplyProfile(DefauleStatusProfile);
+        }
+
+        /// <summary>Shows the main window's QR code pop-up for a feature (key names the feature).</summary>
+        public void QR_Code_Function(string key)
+        {
+            var main = (MainWindow)Application.Current.MainWindow;
+            main.QR_Code_Grid.Tag = key;
+            main.QR_Code_Grid.Visibility = Visibility.Visible;
+        }
         public Visibility Nahimic_VR_Visible { get; set; } = Visibility.Visible;
 
         private Visibility isSupportLED_UI = Visibility.Collapsed;
@@ -172,7 +225,7 @@ namespace Dragon_Center.Controls.TuneMgr
         }
 
         // Profiles and profile mode.
-        public List<TuneProfile> Profile { get; }
+        public ObservableCollection<TuneProfile> Profile { get; }
         public IEnumerable<string> HotkeyList => Profile.Select(p => p.Hotkey1 + p.Hotkey2 + p.Hotkey3);
 
         private bool isProfileStatus;
@@ -257,6 +310,8 @@ namespace Dragon_Center.Controls.TuneMgr
             SaveProfiles();
             IsSaveBtn = false;
             IsCanEnableBtn = false;
+            // Replacing the chosen item clears the list's selection; this puts it back.
+            Changed(nameof(EditIndex));
         }
 
         /// <summary>Drops the unsaved edits of the chosen profile.</summary>

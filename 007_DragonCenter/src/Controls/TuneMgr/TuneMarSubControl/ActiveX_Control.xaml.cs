@@ -1,5 +1,4 @@
 using Dragon_Center.Controls.LedEdit.SetFunction;
-using Dragon_Center.ValueConvert;
 using GameCenter;
 using System;
 using System.Linq;

@@ -90,9 +90,10 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 }
 
                 nowDPI = DPISettings.GetCurrentDPI();
-                // Turns the stored width into physical pixels using the current scaling
-                // percentage, e.g. 2560 at 150 gives 3840. The result replaces srcWidth.
-                this.srcWidth = this.srcWidth * nowDPI / 100;
+                // Turns the given width into physical pixels using the current scaling
+                // percentage, e.g. 2560 at 150 gives 3840, always from DPI_Windows_Widtht so a
+                // second height change does not scale it again.
+                this.srcWidth = DPI_Windows_Widtht * nowDPI / 100;
                 if (this.srcWidth == 3840)
                 {
 
@@ -234,6 +235,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
         public DPI_Control()
         {
             InitializeComponent();
+            DPI_image = DPI_Bast_Image;
 
             // Must run right after InitializeComponent, while the list still holds every item.
             foreach (ComboBoxItem item in listbox_tabs.Items)

@@ -75,6 +75,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                     }
                     else
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(m_sDisplayFile));
                         TextWriter tw = new StreamWriter(m_sDisplayFile);
                         tw.WriteLine("1");
                         tw.Close();

@@ -666,7 +666,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
 
         /// <summary>
         /// The Wi-Fi, Bluetooth, keyboard-lock, ECO and webcam switches; each one's Tag is its SCM
-        /// key. Wi-Fi and Bluetooth also switch Windows' radio.
+        /// key. Wi-Fi and Bluetooth also switch Windows' radio; the webcam shows its on-screen notice.
         /// </summary>
         private void SCM_Switch_Click(object sender, RoutedEventArgs e)
         {
@@ -682,6 +682,14 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
             }
             catch { }
             SCM.SetWMIValue((string)button.Tag, on);
+            if ((string)button.Tag == "Webcam")
+            {
+                if (webcamOSD == null)
+                    webcamOSD = new OSD_FnKey();
+                webcamOSD.Show();
+                webcamOSD.WebCame_Status = on;
+            }
         }
+        private OSD_FnKey webcamOSD;
     }
 }

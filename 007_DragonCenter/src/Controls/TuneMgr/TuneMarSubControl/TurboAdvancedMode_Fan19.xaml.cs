@@ -4,15 +4,12 @@ using System.Windows.Media;
 using System.Windows.Interop;
 using System.Management;
 using System.Net.NetworkInformation;
-using AINEOLOG_Basic;
 using Microsoft.Win32;
 using System.ServiceProcess;
 using System.Security.AccessControl;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 using Dragon_Center.Controls;
-using Dragon_Center.Controllers;
-using SFDragonCenterSettingNamedPipeClientLib;
 
 namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
 {
@@ -209,6 +206,8 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 Fan_1_Copy6_ValueChanged(null, null);
                 Fan_1_Copy_ValueChanged(null, null);
                 Fan_1_Copy3_ValueChanged(null, null);
+                Fan_1_Copy7_ValueChanged(null, null);
+                Fan_1_Copy8_ValueChanged(null, null);
 
                 // Subscribing only after the manual pass means a later slider change fires its
                 // handler, and the handler may move a neighbouring slider. That move fires the
@@ -441,6 +440,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
         /// </summary>
         private void btn_apply_Copy_Click(object sender, RoutedEventArgs e)
         {
+            tuneMer.ApplyCurrentOverClock();
             btn_reset_Copy1_Click(null, null);
         }
 
