@@ -285,6 +285,7 @@ namespace Dragon_Center
                     else
                     {
                         closeVR_Game();
+                        m_PELRAVELSocket.CMD.VoiceCtrl.Data_SetUpResult = 1;
                         Process[] myProcessSteam = Process.GetProcessesByName("Steam");
                         if (myProcessSteam.Length != 0)
                             data[0] = 1;
