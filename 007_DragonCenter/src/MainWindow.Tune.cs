@@ -122,7 +122,7 @@ namespace Dragon_Center
         {
             if (overClockProcess != null && !overClockProcess.HasExited) return;
             if (!File.Exists(TuneMgr.OverClockPath)) return;
-            IntPtr handle = new WindowInteropHelper(this).Handle;
+            IntPtr handle = new WindowInteropHelper(this).EnsureHandle();
             if (overClockProcess == null)
             {
                 HwndSource.FromHwnd(handle).AddHook(OverClockWndProc);
