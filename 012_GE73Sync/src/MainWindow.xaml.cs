@@ -61,6 +61,7 @@ namespace GE73_Sync
             SourceInitialized += MainWindow_SourceInitialized;
             InitializeComponent();
             this.Visibility = Visibility.Hidden;
+            new WindowInteropHelper(this).EnsureHandle();
 
             object oPort;
             object o;
@@ -93,7 +94,7 @@ namespace GE73_Sync
             {
             }
 
-            oPort = CRegistry.RegistryReadValue(RegistryHive.LocalMachine, @"SOFTWARE\" + "BlueStacks_china_gmgr", "DataDir", RegistryView.Registry64);
+            oPort = CRegistry.RegistryReadValue(RegistryHive.LocalMachine, @"SOFTWARE\" + "BlueStacks_china_gmgr" + @"\Guests\Android\Config", "FrontendServerPort", RegistryView.Registry64);
             try
             {
                 // A missing or non-numeric value leaves port_china at 0.
@@ -171,7 +172,7 @@ namespace GE73_Sync
                     string AppTitle;
                     string JsonText = "";
 
-                    AppTitle = c.GetActiveWindowTitle();
+                    AppTitle = c.GetActiveWindowTitle() ?? "";
                     // The title test ignores case here. Set_Garena_Color repeats it
                     // case-sensitively to choose its registry key.
                     if (AppTitle.ToLower().Contains("app player") || AppTitle.ToLower().Contains("bluestacks"))

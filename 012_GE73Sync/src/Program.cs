@@ -172,7 +172,7 @@ namespace GE73_Sync
         /// this must be called first.
         /// </summary>
         public bool Init() {
-            this.device_Keyboard = HID_Basic.openMyDevice((short) 4152, (short) 4386, (byte) 0, (byte) 0, (byte) 1);
+            this.device_Keyboard = HID_Basic.openMyDevice((ushort) 4152, (ushort) 4386, (byte) 0, (byte) 0, (byte) 1);
             return this.device_Keyboard != IntPtr.Zero;
         }
 
