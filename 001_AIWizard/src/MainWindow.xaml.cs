@@ -759,6 +759,9 @@ namespace AI_Wizard
 
         private void GoToQuestion(int goToIndex, int preQuestionIndex)
         {
+            // A reply's pending tick would otherwise advance from the page shown now.
+            _timer.Stop();
+
             // Reset the panels of the question being left; index 0 (intro or nothing shown yet)
             // resets everything.
             int questionIndex = preQuestionIndex;
