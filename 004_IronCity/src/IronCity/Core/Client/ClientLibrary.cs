@@ -224,6 +224,7 @@ namespace IronCity.Core.Client
                 // Registered as a singleton, so the graphics model and its driver query are
                 // created once on first resolve.
                 IoC.RegisterSingleton<IIntelGraphicsTuningModel, IntelGraphicsTuningModel>();
+                IoC.RegisterSingleton<IProcessLibrary, ProcessLibrary>();
             }
         }
 

@@ -1,0 +1,11 @@
+using IronCity.Common;
+
+namespace XtuCoreClient
+{
+    public interface IUiPlatformDetect
+    {
+        bool IsHWBOTSupported { get; }
+        bool IsMidnightCanyonSupported { get; }
+        ProcessorFamily ProcessorFamily { get; }
+    }
+}
