@@ -60,7 +60,6 @@ namespace XtuUiLauncher
 				Log.LogInformation(@"Starting the XTU UI");
 				// We need to return to Main within 10 seconds - start a UI process
 				// to spawn off a separate thread and let us pretend to work
-				ThreadPool.QueueUserWorkItem((ctx) => LaunchXtuUi(args));
 
 				// Construct a form with the following properties:
 				// - No Border		: Don't want a border of any kind
@@ -75,6 +74,8 @@ namespace XtuUiLauncher
 					hidden.ShowInTaskbar = false;
 					hidden.Opacity = 0;
 					hidden.Size = new System.Drawing.Size(1, 1);
+					// Start only once the form is shown: an Exit before Run starts would leave Run waiting forever
+					hidden.Shown += (sender, e) => ThreadPool.QueueUserWorkItem((ctx) => LaunchXtuUi(args));
 
 					// Setup form and let it wait for the spawned thread to
 					// terminate to close

@@ -34,7 +34,7 @@ namespace XtuUiLauncher
 
 				if (launchTopMost)
 				{
-					NativeMethods.SetWindowTopMost(launched.Handle);
+					NativeMethods.SetWindowTopMost(launched.MainWindowHandle);
 				}
 
 				pid = launched.Id;
