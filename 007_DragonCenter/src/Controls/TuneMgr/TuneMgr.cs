@@ -115,7 +115,8 @@ namespace Dragon_Center.Controls.TuneMgr
         }
         public Visibility Nahimic_VR_Visible { get; set; } = Visibility.Visible;
 
-        private Visibility isSupportLED_UI = Visibility.Collapsed;
+        // Starts as ProfileControl.VisualLED's default, which writes it only when it changes.
+        private Visibility isSupportLED_UI = Visibility.Visible;
         public Visibility IsSupportLED_UI
         {
             get { return isSupportLED_UI; }
