@@ -39,7 +39,6 @@ namespace Dragon_Center.Controls.TuneMgr
                 ?? new TuneProfile { Shift = settings.ShiftTypeInAC, ColorTheme = settings.ColorTheme };
             Shift_Data = new Shift((Shift.ShiftType)defauleStatusProfile.Shift);
 
-            IsShiftDCMode = System.Windows.Forms.SystemInformation.PowerStatus.BatteryChargeStatus != System.Windows.Forms.BatteryChargeStatus.NoSystemBattery;
             int software = SCM.LoadWMIValue("PELRAVEL_Software", 0);
             ExistSCM = software != -1 && (software & 0x01) == 0x01;
             IsSupport_CPU_OverClock = File.Exists(OverClockPath);
@@ -56,7 +55,11 @@ namespace Dragon_Center.Controls.TuneMgr
 
         // What the machine supports.
         public bool ExistSCM { get; }
-        public bool IsShiftDCMode { get; }
+        /// <summary>
+        /// True on machines whose shift is chosen for battery only (the mains shift is left to the
+        /// machine); nothing here tells which machines those are, so it starts false.
+        /// </summary>
+        public bool IsShiftDCMode { get; set; }
         public bool IsSupport_CPU_OverClock { get; }
         public bool Is_Support_GPU { get; }
         public Visibility IsSupportOC { get; }

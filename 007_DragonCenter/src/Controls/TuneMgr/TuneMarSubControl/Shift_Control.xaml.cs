@@ -1,34 +1,23 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Win32;
 
 namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
 {
     /// <summary>
-    /// The shift lists: on mains (listbox_tabs) and, on machines with a battery shift, on battery
-    /// (listbox_tabs_DC_Mode). Only the list of the present power line shows; each starts on its
+    /// The shift lists: on machines in battery shift mode (TuneMgr.IsShiftDCMode) the battery list
+    /// (listbox_tabs_DC_Mode), on the others the mains list (listbox_tabs); each starts on its
     /// saved shift.
     /// </summary>
     public partial class Shift_Control : UserControl
     {
-        private TuneMgr tuneMer;
-
         public Shift_Control()
         {
             InitializeComponent();
-            tuneMer = Application.Current.FindResource("TuneMgrDataSource") as TuneMgr;
+            var tuneMer = Application.Current.FindResource("TuneMgrDataSource") as TuneMgr;
             listbox_tabs.SelectedIndex = Properties.Settings.Default.ShiftTypeInAC;
             listbox_tabs_DC_Mode.SelectedIndex = Properties.Settings.Default.DC_ECO_Mode;
-            ShowPowerLineList();
-            SystemEvents.PowerModeChanged += (s, e) => Dispatcher.Invoke(ShowPowerLineList);
-        }
-
-        private void ShowPowerLineList()
-        {
-            bool onBattery = tuneMer.IsShiftDCMode
-                && System.Windows.Forms.SystemInformation.PowerStatus.PowerLineStatus == System.Windows.Forms.PowerLineStatus.Offline;
-            listbox_tabs.Visibility = onBattery ? Visibility.Collapsed : Visibility.Visible;
-            listbox_tabs_DC_Mode.Visibility = onBattery ? Visibility.Visible : Visibility.Collapsed;
+            listbox_tabs.Visibility = tuneMer.IsShiftDCMode ? Visibility.Collapsed : Visibility.Visible;
+            listbox_tabs_DC_Mode.Visibility = tuneMer.IsShiftDCMode ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }
