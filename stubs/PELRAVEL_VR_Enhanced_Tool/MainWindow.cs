@@ -8,17 +8,15 @@ namespace PELRAVEL_VR_Enhanced_Tool
     public class MainWindow : Window
     {
         public delegate void MoveRequest(bool ready);
-        #pragma warning disable CS0067 // raised only when a headset changes state
+#pragma warning disable CS0067 // raised only when a headset changes state
         public event MoveRequest OnMoveRequest;
 #pragma warning restore CS0067
 
         public bool Is_Start_VR_Ready_ON_WatchDevice { get; set; }
         public bool IsVR_Ready { get; set; }
-        public bool Is1T21Mode { get; }
 
         public MainWindow(bool is1T21Mode)
         {
-            Is1T21Mode = is1T21Mode;
             Width = 0;
             Height = 0;
             ShowInTaskbar = false;
