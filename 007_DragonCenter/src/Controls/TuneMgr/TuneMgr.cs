@@ -68,6 +68,7 @@ namespace Dragon_Center.Controls.TuneMgr
         public Visibility IsSupportAdobe { get; set; } = Visibility.Collapsed;
         public Visibility IsSupportPanelOC { get; set; } = Visibility.Collapsed;
         public Visibility VR_Visible { get; set; } = Visibility.Visible;
+        public Visibility Nahimic_VR_Visible { get; set; } = Visibility.Visible;
         public bool IsSupport_X_Booost { get; set; }
 
         // The overclock page (TurboAdvancedMode_Fan19): shown on machines with the overclock
@@ -116,7 +117,7 @@ namespace Dragon_Center.Controls.TuneMgr
             main.QR_Code_Grid.Tag = key;
             main.QR_Code_Grid.Visibility = Visibility.Visible;
         }
-        public Visibility Nahimic_VR_Visible { get; set; } = Visibility.Visible;
+
 
         // Starts as ProfileControl.VisualLED's default, which writes it only when it changes.
         private Visibility isSupportLED_UI = Visibility.Visible;
