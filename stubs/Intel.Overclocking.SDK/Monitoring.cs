@@ -9,8 +9,6 @@ namespace Intel.Overclocking.SDK.Monitoring
     public class ClientMonitor
     {
         public uint Id { get; set; }
-        public string Name { get; set; }
-        public string Units { get; set; }
         public decimal Value { get; set; }
     }
 
@@ -28,10 +26,10 @@ namespace Intel.Overclocking.SDK.Monitoring
 
         private readonly List<ClientMonitor> monitors = new List<ClientMonitor>
         {
-            new ClientMonitor { Id = 3, Name = "Thermal Throttling", Units = "", Value = 0m },
-            new ClientMonitor { Id = 5, Name = "Processor Frequency", Units = "Hz", Value = 3800000000m },
-            new ClientMonitor { Id = 2701131777, Name = "Package Temperature", Units = "\u00B0C", Value = 55m },
-            new ClientMonitor { Id = 2768240644, Name = "Processor Core Voltage", Units = "V", Value = 1.1m },
+            new ClientMonitor { Id = 3, Value = 0m }, // thermal throttling
+            new ClientMonitor { Id = 5, Value = 3800000000m }, // processor frequency, Hz
+            new ClientMonitor { Id = 2701131777, Value = 55m }, // package temperature, degrees C
+            new ClientMonitor { Id = 2768240644, Value = 1.1m }, // processor core voltage
         };
 
         private MonitoringLibrary()

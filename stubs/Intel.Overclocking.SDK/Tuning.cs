@@ -30,8 +30,6 @@ namespace Intel.Overclocking.SDK.Tuning
 
     public class ClientTuningProposalResult
     {
-        public uint Id { get; set; }
-        public bool Accepted { get; set; }
     }
 
     public static class ControlIdHelper
@@ -105,7 +103,6 @@ namespace Intel.Overclocking.SDK.Tuning
                     {
                         control.ProposedValue = proposal.Value;
                     }
-                    results.Add(new ClientTuningProposalResult { Id = proposal.Id, Accepted = control != null });
                 }
             }
         }

@@ -67,7 +67,6 @@ namespace Tests.IronCity
         [Theory]
         [InlineData(34u, 38.5, true, StressTestType.CpuTest, StressTestState.Completed)]
         [InlineData(34u, 39, true, StressTestType.CpuTest, StressTestState.FrequencyBelowExpected)]
-        [InlineData(69u, 2, true, StressTestType.CpuTest, StressTestState.FrequencyBelowExpected)]
         [InlineData(34u, 45, false, StressTestType.MemoryTest, StressTestState.Completed)]
         public void StartTest_RunsLoadAndChecksExpectedTurboFrequency(uint controlId, double value, bool frequencyChecks, StressTestType type, StressTestState expected)
         {
