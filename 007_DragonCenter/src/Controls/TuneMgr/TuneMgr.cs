@@ -216,7 +216,8 @@ namespace Dragon_Center.Controls.TuneMgr
         {
             get
             {
-                defauleStatusProfile.Shift = (int)Shift_Data.CurrentShiftType;
+                // A profile's shift is not the current state's: follow the shift only outside profile mode.
+                if (!IsProfileStatus) defauleStatusProfile.Shift = (int)Shift_Data.CurrentShiftType;
                 return defauleStatusProfile;
             }
             set
@@ -348,7 +349,7 @@ namespace Dragon_Center.Controls.TuneMgr
         {
             IsProfileStatus = false;
             ProfileIndex = -1;
-            var current = DefauleStatusProfile;
+            var current = defauleStatusProfile;
             DefauleStatusProfile = current;
             ApplyProfile(current);
         }
