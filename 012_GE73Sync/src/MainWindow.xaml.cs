@@ -130,8 +130,7 @@ namespace GE73_Sync
         /// </summary>
         private void MainWindow_SourceInitialized(object sender, EventArgs e)
         {
-            var source = PresentationSource.FromVisual((Visual)sender);
-            hwndSource = source as HwndSource;
+            hwndSource = HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
             hwndSource.AddHook(WndProc);
             UsbNotification.RegisterUsbDeviceNotification(hwndSource.Handle);
         }
