@@ -34,6 +34,7 @@ namespace XtuUiLauncher
 
 				if (launchTopMost)
 				{
+					launched.WaitForInputIdle();
 					NativeMethods.SetWindowTopMost(launched.MainWindowHandle);
 				}
 
