@@ -86,6 +86,7 @@ namespace AsyncClientServerLib.Server
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { }
         }
 
         public void Shutdown()
