@@ -50,6 +50,15 @@ namespace Tests.AsyncSocketLib
         }
 
         [Fact]
+        public void Handshake_WithoutVersion_DoesNotKeepThePreviousPhonesVersion()
+        {
+            Receive(0, 0x00, Encoding.UTF8.GetBytes("Phone;2.0"));
+            Receive(0, 0x00, Encoding.UTF8.GetBytes("OldPhone"));
+
+            Assert.Equal("", cmd.InitConn.Data_DragonDashboardVersion);
+        }
+
+        [Fact]
         public void SystemTuner_SetKeepsEarlierFieldsAndResultIsSent()
         {
             var events = new List<SetUpSystemTunerEventArgs>();

@@ -59,6 +59,7 @@ namespace AsyncSocketLib.Command
             {
                 #region SERVER_INFO_REQ
                 case Type.SERVER_INFO_REQ:
+                    Data_DragonDashboardVersion = "";
                     if (data.Length > 0)
                     {
                         string[] sServerInfo = Encoding.UTF8.GetString(data).Split(';'); //Client Name
