@@ -89,6 +89,12 @@ namespace Dragon_Center.Tutorial
             goMainWindow(true);
         }
 
+        // Minimises the main window, as its own minimise button does.
+        private void btn_settings_Click(object sender, RoutedEventArgs e)
+        {
+            (Application.Current.MainWindow as MainWindow).btn_settings_Click(sender, e);
+        }
+
         private void uxLED_Control_Grid_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Keeps the two control grids exclusive, as goMainWindow expects.
