@@ -139,7 +139,7 @@ namespace Dragon_Center.Controls.TuneMgr
                 if (value == Visibility.Visible)
                 {
                     if (messageWindow == null)
-                        messageWindow = new MessageWindow();
+                        (messageWindow = new MessageWindow()).Closed += (s, e) => messageWindow = null;
                     messageWindow.Style_Status = MessageStyle;
                     messageWindow.Show();
                 }
