@@ -4,14 +4,13 @@ using System.Runtime.InteropServices;
 namespace Dragon_Center.Controls.TuneMgr.SetFunction
 {
     /// <summary>
-    /// Embedded-controller reads and writes over SCM's pipe ("\\.\pipe\simple"): a WMI query as
-    /// SCM sends it, and EC memory as the class "PELRAVEL_Memory" indexed by its address
-    /// ("root\WMI:Q:PELRAVEL_Memory:Memory:&lt;address&gt;", set with ":S:" and a trailing value).
+    /// Embedded-controller reads and writes: a WMI query over SCM's pipe ("\\.\pipe\simple"), and EC
+    /// memory through the EC register driver (App.Memory_IO), where the EC's RAM at 0xFC000800 + r
+    /// is register r.
     /// </summary>
     public static class WinAndFnChange
     {
-        private const string MemoryQuery = "root\\WMI:Q:PELRAVEL_Memory:Memory:";
-        private const string MemorySet = "root\\WMI:S:PELRAVEL_Memory:Memory:";
+        private const uint EcRam = 0xFC000800;
 
         /// <summary>Sends one request and returns the reply as an integer, or -1.</summary>
         private static int CallPipe(string request)
@@ -33,22 +32,22 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
 
         /// <summary>
         /// Reads a WMI value (query plus index); when the query fails, reads the same byte from EC
-        /// memory at ecAddress. When both fail it gives 0, so no bit reads as set.
+        /// memory at ecAddress.
         /// </summary>
         public static int GetWMI_ValueInEC(string wmiQuery, int index, uint ecAddress)
         {
             int value = CallPipe(wmiQuery + index);
-            return Math.Max(0, value != -1 ? value : CallPipe(MemoryQuery + ecAddress));
+            return value != -1 ? value : (int)PELRAVEL_App_Service_ReadMemory(ecAddress);
         }
 
         public static uint PELRAVEL_App_Service_ReadMemory(uint address)
         {
-            return (uint)Math.Max(0, CallPipe(MemoryQuery + address));
+            return App.Memory_IO.Read((address - EcRam).ToString("X2"))[0];
         }
 
         public static void PELRAVEL_App_Service_WriteMemory(uint address, uint value)
         {
-            CallPipe(MemorySet + address + ":" + value);
+            App.Memory_IO.Write((address - EcRam).ToString("X2"), ((byte)value).ToString("X"));
         }
     }
 }
