@@ -10,8 +10,8 @@ namespace Dragon_Center.Controls.LedEdit
     {
         public int SupportUSBLED_2 { get; set; }
 
-        public Visibility SupportUSBLED { get; set; } = Visibility.Collapsed;
+        public Visibility SupportUSBLED { get; set; } = Visibility.Visible;
 
-        public Visibility EDID_isVisibility { get; set; } = Visibility.Collapsed;
+        public Visibility EDID_isVisibility { get; set; } = Visibility.Visible;
     }
 }

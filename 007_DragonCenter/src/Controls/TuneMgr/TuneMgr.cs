@@ -66,7 +66,7 @@ namespace Dragon_Center.Controls.TuneMgr
         public Visibility ExistsTrueColor { get; set; } = Visibility.Visible;
         public Visibility ExistsTrueColor_V3 { get; set; } = Visibility.Collapsed;
         public Visibility IsSupportAdobe { get; set; } = Visibility.Collapsed;
-        public Visibility IsSupportPanelOC { get; set; } = Visibility.Collapsed;
+        public Visibility IsSupportPanelOC { get; set; } = Visibility.Visible;
         public Visibility VR_Visible { get; set; } = Visibility.Visible;
         public Visibility Nahimic_VR_Visible { get; set; } = Visibility.Visible;
         public bool IsSupport_X_Booost { get; set; }
