@@ -73,14 +73,6 @@ namespace Dragon_Center.Properties
 
         [UserScopedSetting]
         [DefaultSettingValue("False")]
-        public bool pelravelRGBOnOff
-        {
-            get { return (bool)this["pelravelRGBOnOff"]; }
-            set { this["pelravelRGBOnOff"] = value; }
-        }
-
-        [UserScopedSetting]
-        [DefaultSettingValue("False")]
         public bool NahimicOnOff
         {
             get { return (bool)this["NahimicOnOff"]; }
