@@ -32,7 +32,9 @@ namespace Dragon_Center
             tuner.Data_Curr_ProfileIndex = tuneMer.IsProfileStatus ? tuneMer.ProfileIndex : 255;
             tuner.Data_Curr_ColorTheme_ONOFF = Settings.Default.TrueColorOnOff ? 1 : 0;
             tuner.Data_Curr_ShiftMode = (int)tuneMer.Shift_Data.CurrentShiftType;
+            tuner.Data_Curr_LEDTheme_ONOFF = Settings.Default.LEDThemeOnOff ? 1 : 0;
             tuner.Data_Curr_ColorTheme = Settings.Default.ColorTheme;
+            tuner.Data_Curr_LEDTheme = Settings.Default.LEDTheme;
             tuner.Data_Curr_FanMode = Settings.Default.FanMode;
             if (cvolumecontrol != null)
                 tuner.Data_Curr_Volume = (int)Math.Round(cvolumecontrol.MasterVolumeLevelScalar * 31);

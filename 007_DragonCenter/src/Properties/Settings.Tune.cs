@@ -72,6 +72,22 @@ namespace Dragon_Center.Properties
         }
 
         [UserScopedSetting]
+        [DefaultSettingValue("0")]
+        public int LEDTheme
+        {
+            get { return (int)this["LEDTheme"]; }
+            set { this["LEDTheme"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool LEDThemeOnOff
+        {
+            get { return (bool)this["LEDThemeOnOff"]; }
+            set { this["LEDThemeOnOff"] = value; }
+        }
+
+        [UserScopedSetting]
         [DefaultSettingValue("False")]
         public bool NahimicOnOff
         {

@@ -78,6 +78,8 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
         public LED_Control()
         {
             InitializeComponent();
+            // The toggle is kept through its binding, then saved and sent like a new selection.
+            toggleBtn_onoff.Click += (sender, e) => listbox_tabs_SelectionChanged(sender, null);
         }
 
         private void listbox_tabs_SelectionChanged(object sender, SelectionChangedEventArgs e)
