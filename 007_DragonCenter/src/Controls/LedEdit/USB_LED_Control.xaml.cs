@@ -1,5 +1,6 @@
 using Dragon_Center.Controls.LedEdit.SetFunction;
 using Dragon_Center.Properties;
+using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -38,6 +39,14 @@ namespace Dragon_Center.Controls.LedEdit
             // Called once by hand so the saved mode and driver state match the XAML default index
             // 0 at startup.
             listbox_tabs_SelectionChanged(null, null);
+            SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
+        }
+
+        private void SystemEvents_PowerModeChanged(object sender, PowerModeChangedEventArgs e)
+        {
+            // After sleep the last pattern written is written again.
+            if (e.Mode == PowerModes.Resume)
+                USB_LED.ResumeS3();
         }
 
         private void toggleBtn_onoff_Click(object sender, RoutedEventArgs e)
@@ -75,7 +84,9 @@ namespace Dragon_Center.Controls.LedEdit
             Settings.Default.Usb_LED_2_All_right = lb.SelectedIndex;
             DefualtSetting.Save();
 
-            USB_LED.IsLED_Status_2 = int.Parse(LightCB.Tag.ToString());
+            // Only the list of the current mode writes the pattern; both fire when the page is first shown.
+            if (listbox_tabs.SelectedIndex == 0)
+                USB_LED.IsLED_Status_2 = int.Parse(LightCB.Tag.ToString());
         }
 
         private void ListBox_SelectionChanged_1(object sender, SelectionChangedEventArgs e)
@@ -84,7 +95,8 @@ namespace Dragon_Center.Controls.LedEdit
             Settings.Default.Usb_LED_2_half_right = lb.SelectedIndex;
             DefualtSetting.Save();
 
-            USB_LED.IsLED_Status_2 = int.Parse(HalfLight_CB.Tag.ToString());
+            if (listbox_tabs.SelectedIndex == 1)
+                USB_LED.IsLED_Status_2 = int.Parse(HalfLight_CB.Tag.ToString());
         }
     }
 }
