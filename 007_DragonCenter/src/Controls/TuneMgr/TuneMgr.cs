@@ -34,10 +34,10 @@ namespace Dragon_Center.Controls.TuneMgr
             var settings = Properties.Settings.Default;
             Profile = JsonConvert.DeserializeObject<ObservableCollection<TuneProfile>>(settings.Profiles ?? "") ?? new ObservableCollection<TuneProfile>();
             while (Profile.Count < ProfileCount)
-                Profile.Add(new TuneProfile { Name = "Profile " + (Profile.Count + 1) });
+                Profile.Add(new TuneProfile { Name = "Profile " + (Profile.Count + 1), Shift = settings.ShiftTypeInAC });
             defauleStatusProfile = JsonConvert.DeserializeObject<TuneProfile>(settings.CurrentProfile ?? "")
                 ?? new TuneProfile { Shift = settings.ShiftTypeInAC, ColorTheme = settings.ColorTheme };
-            Shift_Data = new Shift((Shift.ShiftType)defauleStatusProfile.Shift);
+            Shift_Data = new Shift((Shift.ShiftType)settings.ShiftTypeInAC);
 
             int software = SCM.LoadWMIValue("PELRAVEL_Software", 0);
             ExistSCM = software != -1 && (software & 0x01) == 0x01;
