@@ -76,6 +76,8 @@ namespace Dragon_Center
         private static readonly int[] OverClockCoreMessages = { 20154, 20155, 20156, 20157, 20161, 20162, 20191, 20192 };
         private readonly double[] intel_CPU_Core = new double[8];
         private IntPtr overClockWindow = IntPtr.Zero;
+        // The helper's window from any of its reports, kept for the close message.
+        private IntPtr overClockHelperWindow = IntPtr.Zero;
         private Process overClockProcess;
         private bool isOverClock;
 
@@ -130,8 +132,8 @@ namespace Dragon_Center
                 HwndSource.FromHwnd(handle).AddHook(OverClockWndProc);
                 Closed += (s, e) =>
                 {
-                    if (overClockWindow != IntPtr.Zero)
-                        SendMessage(overClockWindow, WM_OC_CLOSE, IntPtr.Zero, IntPtr.Zero);
+                    if (overClockHelperWindow != IntPtr.Zero)
+                        SendMessage(overClockHelperWindow, WM_OC_CLOSE, IntPtr.Zero, IntPtr.Zero);
                 };
             }
             overClockProcess = Process.Start(TuneMgr.OverClockPath, handle.ToInt32().ToString());
@@ -141,12 +143,13 @@ namespace Dragon_Center
         {
             if (msg == WM_OC_READY)
             {
-                overClockWindow = wParam;
+                overClockWindow = overClockHelperWindow = wParam;
                 SendOverClock();
             }
             else if (msg == WM_OC_FAILED || msg == WM_OC_ERROR)
             {
                 overClockWindow = IntPtr.Zero;
+                overClockHelperWindow = wParam;
             }
             return IntPtr.Zero;
         }
