@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using AsyncSocketLib.Command;
@@ -61,6 +62,12 @@ namespace Dragon_Center
                     reader.ReadToEnd();
             }
             catch (System.Net.WebException) { }
+        }
+
+        /// <summary>A click on the QR code pop-up (TuneMgr.QR_Code_Function) hides it; its check box keeps the click.</summary>
+        private void QR_Code_Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            QR_Code_Grid.Visibility = Visibility.Collapsed;
         }
 
         /// <summary>Shows the active profile's icon in the title bar; none outside profile mode.</summary>
