@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using AsyncSocketLib.Command;
@@ -32,7 +33,9 @@ namespace Dragon_Center
             tuner.Data_Curr_ProfileIndex = tuneMer.IsProfileStatus ? tuneMer.ProfileIndex : 255;
             tuner.Data_Curr_ColorTheme_ONOFF = Settings.Default.TrueColorOnOff ? 1 : 0;
             tuner.Data_Curr_ShiftMode = (int)tuneMer.Shift_Data.CurrentShiftType;
+            tuner.Data_Curr_LEDTheme_ONOFF = Settings.Default.LEDThemeOnOff ? 1 : 0;
             tuner.Data_Curr_ColorTheme = Settings.Default.ColorTheme;
+            tuner.Data_Curr_LEDTheme = Settings.Default.LEDTheme;
             tuner.Data_Curr_FanMode = Settings.Default.FanMode;
             if (cvolumecontrol != null)
                 tuner.Data_Curr_Volume = (int)Math.Round(cvolumecontrol.MasterVolumeLevelScalar * 31);
@@ -61,6 +64,12 @@ namespace Dragon_Center
             catch (System.Net.WebException) { }
         }
 
+        /// <summary>A click on the QR code pop-up (TuneMgr.QR_Code_Function) hides it; its check box keeps the click.</summary>
+        private void QR_Code_Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            QR_Code_Grid.Visibility = Visibility.Collapsed;
+        }
+
         /// <summary>Shows the active profile's icon in the title bar; none outside profile mode.</summary>
         public void TitleImage()
         {
@@ -74,6 +83,8 @@ namespace Dragon_Center
         private static readonly int[] OverClockCoreMessages = { 20154, 20155, 20156, 20157, 20161, 20162, 20191, 20192 };
         private readonly double[] intel_CPU_Core = new double[8];
         private IntPtr overClockWindow = IntPtr.Zero;
+        // The helper's window from any of its reports, kept for the close message.
+        private IntPtr overClockHelperWindow = IntPtr.Zero;
         private Process overClockProcess;
         private bool isOverClock;
 
@@ -128,8 +139,8 @@ namespace Dragon_Center
                 HwndSource.FromHwnd(handle).AddHook(OverClockWndProc);
                 Closed += (s, e) =>
                 {
-                    if (overClockWindow != IntPtr.Zero)
-                        SendMessage(overClockWindow, WM_OC_CLOSE, IntPtr.Zero, IntPtr.Zero);
+                    if (overClockHelperWindow != IntPtr.Zero)
+                        SendMessage(overClockHelperWindow, WM_OC_CLOSE, IntPtr.Zero, IntPtr.Zero);
                 };
             }
             overClockProcess = Process.Start(TuneMgr.OverClockPath, handle.ToInt32().ToString());
@@ -139,12 +150,13 @@ namespace Dragon_Center
         {
             if (msg == WM_OC_READY)
             {
-                overClockWindow = wParam;
+                overClockWindow = overClockHelperWindow = wParam;
                 SendOverClock();
             }
             else if (msg == WM_OC_FAILED || msg == WM_OC_ERROR)
             {
                 overClockWindow = IntPtr.Zero;
+                overClockHelperWindow = wParam;
             }
             return IntPtr.Zero;
         }

@@ -72,11 +72,19 @@ namespace Dragon_Center.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("False")]
-        public bool pelravelRGBOnOff
+        [DefaultSettingValue("0")]
+        public int LEDTheme
         {
-            get { return (bool)this["pelravelRGBOnOff"]; }
-            set { this["pelravelRGBOnOff"] = value; }
+            get { return (int)this["LEDTheme"]; }
+            set { this["LEDTheme"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool LEDThemeOnOff
+        {
+            get { return (bool)this["LEDThemeOnOff"]; }
+            set { this["LEDThemeOnOff"] = value; }
         }
 
         [UserScopedSetting]

@@ -34,10 +34,10 @@ namespace Dragon_Center.Controls.TuneMgr
             var settings = Properties.Settings.Default;
             Profile = JsonConvert.DeserializeObject<ObservableCollection<TuneProfile>>(settings.Profiles ?? "") ?? new ObservableCollection<TuneProfile>();
             while (Profile.Count < ProfileCount)
-                Profile.Add(new TuneProfile { Name = "Profile " + (Profile.Count + 1) });
+                Profile.Add(new TuneProfile { Name = "Profile " + (Profile.Count + 1), Shift = settings.ShiftTypeInAC });
             defauleStatusProfile = JsonConvert.DeserializeObject<TuneProfile>(settings.CurrentProfile ?? "")
                 ?? new TuneProfile { Shift = settings.ShiftTypeInAC, ColorTheme = settings.ColorTheme };
-            Shift_Data = new Shift((Shift.ShiftType)defauleStatusProfile.Shift);
+            Shift_Data = new Shift((Shift.ShiftType)settings.ShiftTypeInAC);
 
             int software = SCM.LoadWMIValue("PELRAVEL_Software", 0);
             ExistSCM = software != -1 && (software & 0x01) == 0x01;
@@ -66,7 +66,7 @@ namespace Dragon_Center.Controls.TuneMgr
         public Visibility ExistsTrueColor { get; set; } = Visibility.Visible;
         public Visibility ExistsTrueColor_V3 { get; set; } = Visibility.Collapsed;
         public Visibility IsSupportAdobe { get; set; } = Visibility.Collapsed;
-        public Visibility IsSupportPanelOC { get; set; } = Visibility.Collapsed;
+        public Visibility IsSupportPanelOC { get; set; } = Visibility.Visible;
         public Visibility VR_Visible { get; set; } = Visibility.Visible;
         public Visibility Nahimic_VR_Visible { get; set; } = Visibility.Visible;
         public bool IsSupport_X_Booost { get; set; }
