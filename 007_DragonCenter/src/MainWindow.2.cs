@@ -91,6 +91,7 @@ namespace Dragon_Center
             m_PELRAVELSocket.CMD.InitConn.InitConnEvent += PELRAVELSocket_InitConnEvent;
             m_PELRAVELSocket.CMD.VoiceCtrl.VoiceControlEvent += VoiceCtrl_VoiceControlEvent;
             m_PELRAVELSocket.CMD.VRCtrl.VRControlEvent += VRCtrl_VRControlEvent;
+            m_PELRAVELSocket.CMD.SysTuner.SetUpSystemTunerEvent += SysTuner_SetUpSystemTunerEvent;
             MobileCenter.toggleBtn_onoff.Checked += toggleBtn_onoff_Checked;
             MobileCenter.toggleBtn_onoff.Unchecked += toggleBtn_onoff_Unchecked;
         }

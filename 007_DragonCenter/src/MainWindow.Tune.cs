@@ -51,6 +51,13 @@ namespace Dragon_Center
             m_PELRAVELSocket.ServerSendMessage("", (byte)AsyncSocketLib.Commands.CmdGroup.SystemTuner, (byte)SystemTuner.Type.ST_GET_SETTINGS_RST, data);
         }
 
+        /// <summary>A phone's request for the Tune settings is answered on the window's thread; the other SystemTuner requests are not handled.</summary>
+        private void SysTuner_SetUpSystemTunerEvent(object sender, SetUpSystemTunerEventArgs e)
+        {
+            if (e.Message == "ST_GET_SETTINGS_REQ")
+                Dispatcher.BeginInvoke(new Action(PELRAVEL_Socket_SystemTuner_ST_GET_SETTINGS_REQ));
+        }
+
         /// <summary>Sends a command to a local service as an HTTP GET; the reply is read and dropped.</summary>
         public void HttpWebCommand(string url)
         {
