@@ -160,11 +160,9 @@ namespace Dragon_Center
         }
 
         // The keyboard LED that shows XSplit's broadcast state (0 = off); this build has no driver
-        // for it, so the state is only kept.
-        private int m_XSplitLED;
+        // for it, so nothing is sent.
         private void XSplitLED(int status)
         {
-            m_XSplitLED = status;
         }
 
         private void miniPerfMonWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

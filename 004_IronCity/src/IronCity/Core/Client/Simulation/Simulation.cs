@@ -38,7 +38,6 @@ namespace IronCity.Core.Client.Simulation
     public class StressTestSimulator : IClientStressTesting
     {
         private readonly StressSimulation simulation;
-        private readonly ITuningLibrary tuning;
         private DateTime startTime;
         private TimeSpan duration;
         private StressTestState endState = StressTestState.None;
@@ -46,7 +45,6 @@ namespace IronCity.Core.Client.Simulation
         public StressTestSimulator(StressSimulation simulation, ITuningLibrary tuning)
         {
             this.simulation = simulation;
-            this.tuning = tuning;
         }
 
         public List<StressTestInfo> AvailableTests

@@ -14,13 +14,9 @@ namespace IronCity.Core.Client.StressTesting
         private const int MatrixSize = 96;
         private const int MemoryBlockSize = 16 * 1024 * 1024;
 
-        private readonly IClientLibrary clientLibrary;
-        private readonly IProcessLibrary processLibrary;
-
+        // The load runs in this process, so neither the client library nor the process launcher is needed.
         public TestLinPac(IClientLibrary clientLibrary, IProcessLibrary processLibrary)
         {
-            this.clientLibrary = clientLibrary;
-            this.processLibrary = processLibrary;
         }
 
         public bool TestMemory { get; set; }
