@@ -189,7 +189,7 @@ namespace GameCenter_OC
                     }
 
 
-                    sendMessage(Cpu_frequency, voltage);
+                    sendMessage(voltage, Cpu_frequency);
                 }
             }
             catch { }
