@@ -109,7 +109,7 @@ namespace GameCenter_OC
         /// <summary> Variable holding our OC Is Coffee Lake.</summary>
         bool isCofficeLake;
         /// <summary> Timer to Check Intel CPU Value</summary>
-        System.Windows.Forms.Timer checkIntel_CPU_Value_timer;
+        System.Windows.Forms.Timer checkIntel_CPU_Value_timer = new System.Windows.Forms.Timer();
 
         /// <summary>
         /// 判斷本機是否為【Mobile OverClock】
