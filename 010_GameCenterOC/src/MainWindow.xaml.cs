@@ -665,6 +665,11 @@ namespace GameCenter_OC
                             memoryValue = (int)tunableControl.ActiveValue;
                         }
 
+                        if ("memory clock multiplier" == tunableControl.Name.ToLower())
+                        {
+                            MemoryClockMultiplierID = tunableControl.Id;
+                        }
+
                         if ("Intel® Extreme Memory Profile" == tunableControl.Name)
                         {
                             MemoryProfile = tunableControl.Id;
