@@ -104,7 +104,7 @@ namespace AsyncSocketLib.Command
                     break;
 
                 case (byte)Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "PerformanceMonitor:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "PerformanceMonitor:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
 
                 // Any type byte not listed lands here and raises only a debug message, never a
@@ -478,7 +478,7 @@ namespace AsyncSocketLib.Command
                     break;
 
                 case (byte)Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "RemoteControlParameters:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "RemoteControlParameters:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
 
                 default:
@@ -571,7 +571,7 @@ namespace AsyncSocketLib.Command
                     break;
 
                 case (byte)Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "ScreenShot:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "ScreenShot:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
 
                 default:
@@ -662,7 +662,7 @@ namespace AsyncSocketLib.Command
                     break;
 
                 case (byte)Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "SystemInfo:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "SystemInfo:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
 
                 default:
@@ -874,7 +874,7 @@ namespace AsyncSocketLib.Command
                     break;
 
                 case (byte)Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "SystemTuner:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "SystemTuner:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
 
                 default:
@@ -971,7 +971,7 @@ namespace AsyncSocketLib.Command
                     break;
 
                 case (byte)Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "VoiceControl:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "VoiceControl:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
 
                 default:

@@ -111,7 +111,7 @@ namespace AsyncSocketLib.Command
                 #endregion
                 #region Error
                 case Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "InitiateConnection:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "InitiateConnection:" + Encoding.UTF8.GetString(data) });
                     break;
                 #endregion
                 case Type.SERVER_INFO_RST:

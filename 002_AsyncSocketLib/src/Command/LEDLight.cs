@@ -118,7 +118,7 @@ namespace AsyncSocketLib.Command
 
                 #region Error
                 case Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "LEDLight:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "LEDLight:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
                 #endregion
                 case Type.LED_PROF_NAME_RST:

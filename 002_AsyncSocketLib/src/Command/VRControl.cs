@@ -83,7 +83,7 @@ namespace AsyncSocketLib.Command
 
                 #region Error
                 case Type.Error:
-                    OnSocketDebug(new SocketDebugEventArgs() { Message = "VRControl:" + data });
+                    OnSocketDebug(new SocketDebugEventArgs() { Message = "VRControl:" + System.Text.Encoding.UTF8.GetString(data) });
                     break;
                 #endregion
                 case Type.VR_GAME_NAME_RST:
