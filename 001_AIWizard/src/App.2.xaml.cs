@@ -55,9 +55,8 @@ namespace AI_Wizard
             }
             else
             {
-                // A cached reserve of 0, as stored for small screens, always takes the else
-                // branch.
-                if (aiFullScreen.AIReserveBoundary > 42)
+                // The same small-screen test as the first start, on the cached screen width.
+                if (!aiFullScreen.IsSmallScreen())
                 {
                     aiFullScreen.AIWindowWidth = aiFullScreen.AIScreenWidth - mLeftRightReserveBoundary - mLeftRightReserveBoundary;
                     aiFullScreen.AIWindowWidthRate = (double)aiFullScreen.AIWindowWidth / (double)aiFullScreen.AIScreenWidth;
@@ -70,9 +69,9 @@ namespace AI_Wizard
                 }
                 else
                 {
-                    // mWidthIdeal is still 1395 on this path, so a reserve of 0 gives 1395 - 0 -
-                    // 40 = 1355.
-                    aiFullScreen.AIWindowWidth = mWidthIdeal - aiFullScreen.AIReserveBoundary - 40;
+                    // mWidthIdeal is still 1395 on this path: 1395 - 420 - 40 = 935, as on the
+                    // first start.
+                    aiFullScreen.AIWindowWidth = mWidthIdeal - mLeftRightReserveBoundary - 40;
                     MainWindow mainWindow = new MainWindow();
                     mainWindow.IsBatteryInstalled = aiFullScreen.IsBatteryInstalled();
                     MainWindow = mainWindow;

@@ -141,8 +141,9 @@ namespace AI_Wizard
         {
             SizeChange();
             // Recomputes the size whenever the user changes system settings such as display
-            // scaling.
+            // scaling, until the window closes (the event is static and would keep the window).
             Microsoft.Win32.SystemEvents.UserPreferenceChanged += new Microsoft.Win32.UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
+            this.Closed += (s, e) => Microsoft.Win32.SystemEvents.UserPreferenceChanged -= SystemEvents_UserPreferenceChanged;
 
             GetUserName();
 
