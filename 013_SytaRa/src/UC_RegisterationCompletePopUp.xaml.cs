@@ -24,6 +24,7 @@ namespace SytaRa
                 // Same hand-off as the timer path. A click skips the 3 s wait, and the handler is
                 // dropped first so hiding does not start a timer.
                 this.IsVisibleChanged -= UC_RegisterationCompletePopUp_IsVisibleChanged;
+                WorkTimer?.Dispose();
                 this.Visibility = System.Windows.Visibility.Hidden;
                 Window B = Window.GetWindow(this);
                 UserControl UcReg = (UserControl)B.FindName("uc_mainwindow_register_completed");
@@ -44,6 +45,8 @@ namespace SytaRa
                 // Each IsVisibleChanged, whether showing or hiding, starts a new timer firing
                 // after 3000 ms and then every 3000 ms. Threading.Timer calls back on a pool
                 // thread, so the work goes through the Dispatcher before touching the control.
+                // The previous timer is disposed first, so only the newest one runs.
+                WorkTimer?.Dispose();
                 WorkTimer = new Timer(delegate
                 {
                     this.Dispatcher.Invoke(new Action(() =>{

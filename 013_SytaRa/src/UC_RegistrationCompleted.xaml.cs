@@ -92,7 +92,7 @@ namespace SytaRa
             System.Diagnostics.Process myProcess = new System.Diagnostics.Process();
             // With the .NET Framework default of UseShellExecute, starting a URL opens it in the
             // default browser.
-            myProcess.StartInfo.FileName = "https://register.vendor.example/page/invoice?email=" + Settings.Default.email + "&product_sn=" + Settings.Default.product_sn;
+            myProcess.StartInfo.FileName = "https://register.vendor.example/page/invoice?email=" + Uri.EscapeDataString(Settings.Default.email) + "&product_sn=" + Settings.Default.product_sn;
             try
             {
                 myProcess.Start();
