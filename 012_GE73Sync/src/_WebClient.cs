@@ -81,6 +81,7 @@ namespace GE73_Sync
             }
             catch ( WebException wex )
             {
+                wex.Response?.Close();
                 // Statuses not listed leave sWebException empty. sResponseData stays empty on any
                 // failure.
                 switch ( wex.Status )
@@ -150,7 +151,7 @@ namespace GE73_Sync
                         break;
                 }
             }
-            return true;
+            return sWebException == "OK";
         }
 
         /// <summary>

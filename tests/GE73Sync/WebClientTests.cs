@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using GE73_Sync;
 using Xunit;
 
@@ -7,6 +9,16 @@ namespace Tests.GE73Sync
 {
     public class WebClientTests
     {
+        [Fact]
+        public void Connection_WebServer_returns_false_when_no_service_answers()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Assert.False(new _WebClient { iPortNumber = port }.Connection_WebServer("/"));
+        }
+
         [Fact]
         public void JsonDeserialize_reads_the_appdisplayed_reply()
         {
