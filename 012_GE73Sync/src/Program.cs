@@ -425,8 +425,8 @@ namespace GE73_Sync
             CLK_F4 = 61, // 0x3D
             CLK_F5 = 62, // 0x3E
             CLK_F6 = 63, // 0x3F
-            CLK_F8 = 64, // 0x40
-            CLK_F7 = 65, // 0x41
+            CLK_F7 = 64, // 0x40
+            CLK_F8 = 65, // 0x41
             CLK_F9 = 66, // 0x42
             CLK_F10 = 67, // 0x43
             CLK_F11 = 68, // 0x44

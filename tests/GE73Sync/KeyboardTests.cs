@@ -94,6 +94,16 @@ namespace Tests.GE73Sync
         }
 
         [Fact]
+        public void Set_Keyboard_Color_Free_lights_F7_and_F8_by_their_HID_codes()
+        {
+            keyboard.Init();
+            keyboard.Set_Keyboard_Color_Free(new byte[,] { { (byte)PELRAVEL_NB_GE73.Keys.CLK_F7, 255, 0, 0 }, { (byte)PELRAVEL_NB_GE73.Keys.CLK_F8, 0, 0, 255 } });
+            var report = Assert.Single(Reports("feature"));
+            AssertRecord(report, 0, 0x40, 255, 0, 0);
+            AssertRecord(report, 1, 0x41, 0, 0, 255);
+        }
+
+        [Fact]
         public void Set_Keyboard_Color_Free_refuses_a_short_table_and_fails_on_a_closed_device()
         {
             keyboard.Init();
