@@ -477,7 +477,7 @@ namespace GE73_Sync
         }
 
         /// <summary>
-        /// This is not a JSON parse. It takes the 100 characters starting at the first "Schemes"
+        /// This is not a JSON parse. It takes up to 100 characters starting at the first "Schemes"
         /// and tests them for substrings.
         /// </summary>
         private bool Check_Garena_MOBA_Mode_JSON(string file)
@@ -485,9 +485,9 @@ namespace GE73_Sync
             try
             {
                 string text = File.ReadAllText(file, Encoding.UTF8);
-                // If "Schemes" is absent (IndexOf returns -1) or fewer than 100 characters follow
-                // it, Substring throws and the catch returns true.
-                string sSchemes = text.Substring(text.IndexOf("Schemes"), 100);
+                // If "Schemes" is absent, the window is empty and the result is true.
+                int iSchemes = text.IndexOf("Schemes");
+                string sSchemes = iSchemes < 0 ? "" : text.Substring(iSchemes, Math.Min(100, text.Length - iSchemes));
                 // "WASD" is tested first, so a window holding both names takes this branch. In
                 // each branch, "false" anywhere in the window decides the result.
                 if (sSchemes.Contains("WASD"))

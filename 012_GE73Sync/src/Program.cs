@@ -213,9 +213,9 @@ namespace GE73_Sync
                     this.Data[13 + 12 * (int) count] = (byte) 0;
                     this.Data[14 + 12 * (int) count] = (byte) 1;
                     this.Data[16 + 12 * (int) count] = keyNumberAndRGB[row, 0];
+                    ++count;
                 }
 
-                ++count;
                 // A full report is sent here, and the buffer is reset to byte 1 = 14 before more
                 // records are packed.
                 if ((int) count >= 42) {
@@ -475,7 +475,7 @@ namespace GE73_Sync
 
 /// <summary>
 /// Registers a window for device-change messages and declares token and shutdown calls. The filter
-/// GUIDs and the stored handle are static, so they are shared across the process.
+/// GUIDs and the stored handles are static, so they are shared across the process.
 /// </summary>
 internal static class UsbNotification
 {
@@ -520,9 +520,9 @@ internal static class UsbNotification
     new Guid("4D1E55B2-F16F-11CF-88CB-001111000030")
     };
     /// <summary>
-    /// Holds only the handle returned by the last RegisterDeviceNotification call.
+    /// Holds the handle returned by each RegisterDeviceNotification call, one per GUID.
     /// </summary>
-    private static IntPtr notificationHandle;
+    private static readonly IntPtr[] notificationHandle = new IntPtr[3];
 
     [DllImport("kernel32.dll", ExactSpelling = true)]
     internal static extern IntPtr GetCurrentProcess();
@@ -582,17 +582,19 @@ internal static class UsbNotification
         broadcastDeviceinterface.Size = Marshal.SizeOf<UsbNotification.DevBroadcastDeviceinterface>(broadcastDeviceinterface);
         IntPtr ptr = Marshal.AllocHGlobal(broadcastDeviceinterface.Size);
         Marshal.StructureToPtr<UsbNotification.DevBroadcastDeviceinterface>(broadcastDeviceinterface, ptr, true);
-        UsbNotification.notificationHandle =
+        UsbNotification.notificationHandle[index] =
           UsbNotification.RegisterDeviceNotification(windowHandle, ptr, 0);
+        Marshal.FreeHGlobal(ptr);
       }
     }
 
     /// <summary>
-    /// Unregisters only the handle held in notificationHandle.
+    /// Unregisters every handle held in notificationHandle.
     /// </summary>
     public static void UnregisterUsbDeviceNotification()
     {
-      UsbNotification.UnregisterDeviceNotification(UsbNotification.notificationHandle);
+      foreach (IntPtr handle in UsbNotification.notificationHandle)
+        UsbNotification.UnregisterDeviceNotification(handle);
     }
 
     /// <summary>
