@@ -45,17 +45,23 @@ namespace Tests.IronCity
             Assert.Equal("CoffeeLake", family.Value);
         }
 
-        [Fact]
-        public void AvailableTests_LeaveOutTestsNamedInSkinConfig()
+        // Held open elsewhere for reading only, the file cannot be opened for writing, as in a folder the user cannot write to.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AvailableTests_LeaveOutTestsNamedInSkinConfig(bool heldForReading)
         {
             var skin = Path.Combine(Path.GetDirectoryName(typeof(ClientLibrary).Assembly.Location), "skin");
             Directory.CreateDirectory(skin);
             File.WriteAllText(Path.Combine(skin, "TestConfig.xml"), "<Tests><Hide><TestName>Memory Stress Test</TestName></Hide></Tests>");
             try
             {
-                var tests = NewClient().StressTesting.AvailableTests;
+                using (heldForReading ? File.OpenRead(Path.Combine(skin, "TestConfig.xml")) : null)
+                {
+                    var tests = NewClient().StressTesting.AvailableTests;
 
-                Assert.Equal(new[] { StressTestType.CpuTest }, tests.Select(t => t.TestType).ToArray());
+                    Assert.Equal(new[] { StressTestType.CpuTest }, tests.Select(t => t.TestType).ToArray());
+                }
             }
             finally
             {

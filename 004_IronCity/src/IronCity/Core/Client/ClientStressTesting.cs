@@ -361,7 +361,7 @@ namespace IronCity.Core.Client
         {
             try
             {
-                using (var stream = File.Open(fileName, System.IO.FileMode.Open))
+                using (var stream = File.Open(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                 using (var readFile = new StreamReader(stream))
                 {
                     XDocument document = XDocument.Load(readFile);
