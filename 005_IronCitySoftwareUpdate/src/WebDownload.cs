@@ -86,9 +86,11 @@ namespace IronCity.SoftwareUpdate
         // Need to join download before acting on result
         public AcquireStatus JoinDownload()
         {
-            // Joining a thread that was never started returns at once, and the result is then
-            // Unknown.
-            downloadThread.Join();
+            // A download that was never started is not joined, and the result is then Unknown.
+            if (downloadStarted)
+            {
+                downloadThread.Join();
+            }
             AcquireStatus result = AcquireStatus.Unknown;
             if (lastArgs != null)
             {

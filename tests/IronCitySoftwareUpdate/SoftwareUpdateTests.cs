@@ -108,5 +108,11 @@ namespace Tests.IronCitySoftwareUpdate
             Assert.DoesNotContain(SoftwareUpdateStatus.UpdateReadyForInstall, statuses);
             Assert.False(File.Exists(Path.Combine(root, "temp", "setup_en.exe")));
         }
+
+        [Fact]
+        public void JoinDownload_BeforeStartReturnsUnknown()
+        {
+            Assert.Equal(AcquireStatus.Unknown, new WebDownload(new Uri(Path.Combine(root, "setup_en.exe")).ToString(), new MemoryStream()).JoinDownload());
+        }
     }
 }
