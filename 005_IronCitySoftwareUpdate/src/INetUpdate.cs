@@ -49,10 +49,10 @@ namespace IronCity.SoftwareUpdate
                                 PlatformType = upgradePackageElement.Attribute("Platform").Value
                             };
 
-                            var downloadLocationDict = new Dictionary<string, Uri>();
+                            var downloadLocationDict = new Dictionary<string, Uri>(StringComparer.CurrentCultureIgnoreCase);
                             // Every descendant under InstallURL is read as a download entry and
                             // must carry a Language attribute. Dictionary.Add throws on a repeated
-                            // language, which skips the whole package.
+                            // language (in any case), which skips the whole package.
                             foreach (var downloadURLElement in upgradePackageElement.Element("InstallURL").Descendants())
                             {
                                 var language = downloadURLElement.Attribute("Language").Value;

@@ -494,8 +494,8 @@ namespace IronCity.SoftwareUpdate
         }
 
         /// <summary>
-        /// The comparison ignores case. The value returned is the requested name, which may differ
-        /// in case from the dictionary key, so TryGetValue on it can fail.
+        /// The comparison ignores case, as the dictionary's keys do, so TryGetValue finds the
+        /// requested name even where it differs in case from the manifest.
         /// </summary>
         private bool LanguageMatchAvailable(ref UpdateManifest manifest, string requestedlanguage)
         {
