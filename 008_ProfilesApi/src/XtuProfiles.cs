@@ -97,7 +97,8 @@ namespace ProfilesApi
         {
             initilizeCalled = false;
             // Registered here so the client assemblies can be found as soon as they are first
-            // needed, before Initialize runs.
+            // needed, before Initialize runs. The static handler is added once per process.
+            AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(CurrentDomain_AssemblyResolve);
             AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
         }
 
@@ -358,13 +359,13 @@ namespace ProfilesApi
         }
 
         /// <summary>
-        /// Builds the text shown for a control's proposed value. Applied in order: scale by Ratio,
+        /// Builds the text shown for a control's default value. Applied in order: scale by Ratio,
         /// format, then replace with Auto, Default, an enumeration label or a units suffix.
         /// </summary>
         private string FormatDisplayValue(ClientTuningControl clientTuningCtrl)
         {
             uint id = clientTuningCtrl.Id;
-            decimal val = clientTuningCtrl.ProposedValue;
+            decimal val = clientTuningCtrl.DefaultValue;
             string units = clientTuningCtrl.Units;
             string enumeration = clientTuningCtrl.Enumeration;
             decimal ratio = clientTuningCtrl.Ratio;

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Intel.Overclocking.SDK.Tuning;
 using IronCity.Core.Client;
 using ProfilesApi;
 using XtuCoreClient;
@@ -65,11 +67,22 @@ namespace Tests.ProfilesApi
             Assert.Equal(expected == XtuProfileReturnCode.Success, settings != null);
         }
 
+        // A change the user has proposed and not applied yet.
+        private static void ProposeClock(decimal value)
+        {
+            List<ClientTuningProposalResult> results;
+            bool reboot;
+            TuningLibrary.Instance.ProposeChange(new List<ClientTuningProposal> { new ClientTuningProposal { Id = 1, Value = value } }, out results, out reboot);
+        }
+
         [Fact]
         public void DefaultProfile_HoldsWritableControlsWithDefaultsAndDisplayText()
         {
             XtuProfileReturnCode result;
-            var settings = Initialized().GetProfileSettings(DefaultId.ToUpperInvariant(), out result);
+            var profiles = Initialized();
+            ProposeClock(105m);
+            var settings = profiles.GetProfileSettings(DefaultId.ToUpperInvariant(), out result);
+            ProposeClock(100m);
 
             Assert.Equal(XtuProfileReturnCode.Success, result);
             Assert.DoesNotContain(settings.ControlSettings, c => c.Id == 150);
