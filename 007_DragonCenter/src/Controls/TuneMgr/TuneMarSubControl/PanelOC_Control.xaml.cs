@@ -125,11 +125,10 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                     MainWindow main = (MainWindow)Application.Current.MainWindow;
                     main.select_CB1.Click -= new RoutedEventHandler(select_CB1_Click);
                     main.select_CB1.Click += new RoutedEventHandler(select_CB1_Click);
-                    return;
                 }
                 //確認數值
                 save = WinAndFnChange.PELRAVEL_App_Service_ReadMemory(0xFC00082C);
-                save += 0x01;
+                save |= 0x01;
                 WinAndFnChange.PELRAVEL_App_Service_WriteMemory(0xFC00082C, save);
 
                 save = WinAndFnChange.PELRAVEL_App_Service_ReadMemory(0xFC00082B);
@@ -149,7 +148,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
             else
             {
                 save = WinAndFnChange.PELRAVEL_App_Service_ReadMemory(0xFC00082C);
-                save -= 0x01;
+                save &= ~0x01u;
                 WinAndFnChange.PELRAVEL_App_Service_WriteMemory(0xFC00082C, save);
 
                 qcMode_SP.Visibility = Visibility.Hidden;
