@@ -262,18 +262,20 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 vr_Ready = value;
                 if (vr_Ready == true)
                 {
-                    // Restores shift and GPU values saved by the false branch. Before any false
-                    // report these are 0 and false.
+                    // Restores shift and GPU values saved by the false branch, so only after a
+                    // false report has saved them.
                     if (((MainWindow)System.Windows.Application.Current.MainWindow).VR_Window.Is_Start_VR_Ready_ON_WatchDevice == true)
                     {
-                        vr_Status = false;
                         show_Noties = false;
+                        if (vr_Status == false)
+                            return;
+                        vr_Status = false;
                         Profile m_Profile_Modify = tuneMer.DefauleStatusProfile;
                         m_Profile_Modify.Shift = shiftMode;
                         tuneMer.DefauleStatusProfile = m_Profile_Modify;
 
 
-                        if (tuneMer.Is_Support_GPU)
+                        if (tuneMer.IsSupportOC == System.Windows.Visibility.Visible && tuneMer.Is_Support_GPU)
                         {
                             tuneMer.GPU_SetVerticalSyncMode(GPU_v_syn);
                             tuneMer.GPU_SetHighPerformanceProfile(GPU_HighPer);
