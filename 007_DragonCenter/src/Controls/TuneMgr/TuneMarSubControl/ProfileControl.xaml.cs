@@ -180,25 +180,28 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
         }
 
         /// <summary>
-        /// This runs on a timer pool thread every 5 seconds. It reads the colour theme and updates
-        /// the default profile only when the value changed and neither profile nor preview mode is
-        /// active.
+        /// This runs on a timer pool thread every 5 seconds and does its work on the UI thread. It
+        /// reads the colour theme and updates the default profile only when the value changed and
+        /// neither profile nor preview mode is active.
         /// </summary>
         private void timersTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            if (!tuneMer.IsProfileStatus && !tuneMer.IsPreviewStatus)
+            this.Dispatcher.Invoke(() =>
             {
-                //搜索是否有 True Color Push
-                var colorSwitch = ColorTheme.GetColorThemeValue();
-
-                if (colorSwitch != tuneMer.DefauleStatusProfile.ColorTheme)
+                if (!tuneMer.IsProfileStatus && !tuneMer.IsPreviewStatus)
                 {
-                    var Defaule_Profile = new Profile();
-                    Defaule_Profile = tuneMer.DefauleStatusProfile;
-                    Defaule_Profile.ColorTheme = colorSwitch;
-                    tuneMer.DefauleStatusProfile = Defaule_Profile;
+                    //搜索是否有 True Color Push
+                    var colorSwitch = ColorTheme.GetColorThemeValue();
+
+                    if (colorSwitch != tuneMer.DefauleStatusProfile.ColorTheme)
+                    {
+                        var Defaule_Profile = new Profile();
+                        Defaule_Profile = tuneMer.DefauleStatusProfile;
+                        Defaule_Profile.ColorTheme = colorSwitch;
+                        tuneMer.DefauleStatusProfile = Defaule_Profile;
+                    }
                 }
-            }
+            });
         }
 
         private void ProfileControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -542,7 +545,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                                     {
                                         // A combination typed while the profile name box has focus
                                         // is treated as text and does not switch profiles.
-                                        if (textBox.IsFocused) return;
+                                        if (textBox.IsFocused) break;
 
                                         this.Dispatcher.Invoke(() =>
                                         {
