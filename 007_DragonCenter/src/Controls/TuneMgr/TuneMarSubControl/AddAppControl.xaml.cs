@@ -79,6 +79,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                     indexIcon = v_iconxt.GetIcon(0);
                 }
                 splitIcons = IconExtractor.SplitIcon(indexIcon);
+                indexIcon.Dispose();
             }
             catch
             {
@@ -159,6 +160,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 }
             }
 
+            splitIcons?.Dispose();
             return source;
         }
 

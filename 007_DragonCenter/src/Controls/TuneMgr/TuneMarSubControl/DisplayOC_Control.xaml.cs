@@ -121,7 +121,7 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 setvalue = GetWMI_ValueInEC("root\\WMI:Q:PELRAVEL_Device:Device:", 0);
                 if (setvalue == -1) return;
                 setvalue = setvalue | 0x10;
-                SetValueInEC("Device",0,setvalue);
+                if (!SetValueInEC("Device",0,setvalue)) return;
                 tw = new StreamWriter(m_sDisplayFile);
                 tw.WriteLine("1");
                 tw.Close();
@@ -131,14 +131,14 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 setvalue = GetWMI_ValueInEC("root\\WMI:Q:PELRAVEL_Device:Device:", 0);
                 if (setvalue == -1) return;
                 setvalue = setvalue & 0xEF;
-                SetValueInEC("Device", 0, setvalue);
+                if (!SetValueInEC("Device", 0, setvalue)) return;
                 tw = new StreamWriter(m_sDisplayFile);
                 tw.WriteLine("0");
                 tw.Close();
             }
 
         }
-        public void SetValueInEC(String Name, int index, int value)
+        public bool SetValueInEC(String Name, int index, int value)
         {
             try
             {
@@ -156,12 +156,13 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                 }
                 Marshal.FreeHGlobal(setBuff);
                 Marshal.FreeHGlobal(getBuff);
+                return isSucc;
             }
             catch (Exception)
             {
 
             }
-            return;
+            return false;
         }
         public int GetWMI_ValueInEC(String WMIClass, int index)
         {
