@@ -125,6 +125,8 @@ namespace Dragon_Center.Controls.TuneMgr.TuneMarSubControl
                     MainWindow main = (MainWindow)Application.Current.MainWindow;
                     main.select_CB1.Click -= new RoutedEventHandler(select_CB1_Click);
                     main.select_CB1.Click += new RoutedEventHandler(select_CB1_Click);
+                    toggleButton.IsChecked = false;
+                    return;
                 }
                 //確認數值
                 save = WinAndFnChange.PELRAVEL_App_Service_ReadMemory(0xFC00082C);
