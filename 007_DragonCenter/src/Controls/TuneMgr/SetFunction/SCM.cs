@@ -147,8 +147,8 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                 IntPtr outBuffer = Marshal.AllocHGlobal(360);
 
                 tryCnt = 0;
-                // Up to ten calls are made back to back with no delay. The last one's output is
-                // read even when every call failed.
+                // Up to ten calls are made back to back with no delay. When every call failed,
+                // the reply reads as empty.
                 while (!ret && (tryCnt < 10))
                 {
                     tryCnt++;
@@ -158,7 +158,7 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                 }
 
                 //read named pipe return 
-                string outData = Marshal.PtrToStringAnsi(outBuffer);
+                string outData = ret ? Marshal.PtrToStringAnsi(outBuffer) : "";
                 //release non-managed memory 
                 Marshal.FreeHGlobal(inBuffer);
                 Marshal.FreeHGlobal(outBuffer);
@@ -186,7 +186,7 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     }
 
                     //read named pipe return 
-                    outData = Marshal.PtrToStringAnsi(outBuffer);
+                    outData = ret ? Marshal.PtrToStringAnsi(outBuffer) : "";
                     //release non-managed memory 
                     Marshal.FreeHGlobal(inBuffer);
                     Marshal.FreeHGlobal(outBuffer);
@@ -240,8 +240,7 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
 
                 
                 // A failed first call gets up to six more tries, spaced 500 ms apart, so the
-                // service gets about three seconds to come up. The unmanaged buffers are freed
-                // only inside the success branch below.
+                // service gets about three seconds to come up.
                 for (int i = 0; (ret == false) && (i < 6); i++)
                 {
                     System.Threading.Thread.Sleep(500);
@@ -265,6 +264,11 @@ namespace Dragon_Center.Controls.TuneMgr.SetFunction
                     {
                         return -1;
                     }
+                }
+                else
+                {
+                    Marshal.FreeHGlobal(inBuffer);
+                    Marshal.FreeHGlobal(outBuffer);
                 }
             }
             catch (ManagementException )
