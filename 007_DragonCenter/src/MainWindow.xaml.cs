@@ -344,9 +344,8 @@ namespace Dragon_Center
             Process[] myProcessSteam = Process.GetProcessesByName("Steam");
             if (myProcessSteam.Length != 0)
             {
-                ManagementObjectSearcher getProcessID = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + myProcessSteam[0].Id);
-                ManagementObjectCollection moc = getProcessID.Get();
-
+                using (ManagementObjectSearcher getProcessID = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + myProcessSteam[0].Id))
+                using (ManagementObjectCollection moc = getProcessID.Get())
                 foreach (ManagementObject mo in moc)
                 {
                     string processId = mo.GetPropertyValue("ProcessId").ToString();
@@ -376,8 +375,8 @@ namespace Dragon_Center
         {
             try
             {
-                ManagementObjectSearcher getProcessID = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + id);
-                ManagementObjectCollection moc = getProcessID.Get();
+                using (ManagementObjectSearcher getProcessID = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + id))
+                using (ManagementObjectCollection moc = getProcessID.Get())
                 foreach (ManagementObject mo in moc)
                 {
                     string processId = mo.GetPropertyValue("ProcessId").ToString();
@@ -398,6 +397,7 @@ namespace Dragon_Center
                     using (Process p = Process.GetProcessById(Int32.Parse(id)))
                     {
                         p.Kill();
+                        return true;
                     }
                 }
                 return false;
