@@ -83,7 +83,9 @@ namespace Dragon_Center.Controls.LedEdit.SetFunction
 				try
 				{
 					int num2 = 0;
-					foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+					using (managementObjectSearcher)
+					using (ManagementObjectCollection managementObjectCollection = managementObjectSearcher.Get())
+					foreach (ManagementObject managementObject in managementObjectCollection)
 					{
 						// Only the second returned instance is used; with fewer than two, num
 						// stays 0 and the status reads false.
@@ -109,7 +111,9 @@ namespace Dragon_Center.Controls.LedEdit.SetFunction
 				try
 				{
 					int num2 = 0;
-					foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+					using (managementObjectSearcher)
+					using (ManagementObjectCollection managementObjectCollection = managementObjectSearcher.Get())
+					foreach (ManagementObject managementObject in managementObjectCollection)
 					{
 						if (num2 == 1)
 						{
