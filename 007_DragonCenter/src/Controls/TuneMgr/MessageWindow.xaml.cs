@@ -141,8 +141,7 @@ namespace Dragon_Center.Controls.TuneMgr
         private TuneMgr tuneMer;
 
         /// <summary>
-        /// Subscribes to a static system event and never unsubscribes, so the handler keeps this
-        /// window reachable after it closes.
+        /// Subscribes to a static system event until the window closes.
         /// </summary>
         public MessageWindow()
         {
@@ -153,6 +152,7 @@ namespace Dragon_Center.Controls.TuneMgr
             // window is placed next to the main window until a status is set.
             SizeChange();
             this.Loaded += MessageWindow_Loaded;
+            this.Closed += (s, e) => SystemEvents.UserPreferenceChanged -= SystemEvents_UserPreferenceChanged;
         }
         private void SystemEvents_UserPreferenceChanged(object sender, UserPreferenceChangedEventArgs e)
         {
