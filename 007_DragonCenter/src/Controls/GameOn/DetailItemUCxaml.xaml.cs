@@ -188,6 +188,7 @@ namespace Dragon_Center.Controls.GameOn
                     splitIcons = Icon.ExtractAssociatedIcon(filePath);
                     image_source = ChangeIconToImageSource(splitIcons);
                 }
+                splitIcons.Dispose();
             }     
             return image_source;
         }
@@ -217,11 +218,15 @@ namespace Dragon_Center.Controls.GameOn
                     var size = 0;
                     for (int i = 0; i < count; i++)
                     {
-                        var firstSize = iconExtractor.GetIcon(i).Height * iconExtractor.GetIcon(i).Width;
+                        using (System.Drawing.Icon icon = iconExtractor.GetIcon(i))
+                        {
+                            var firstSize = icon.Height * icon.Width;
+                        }
                     }
                     indexIcon = iconExtractor.GetIcon(0);
                 }
                 splitIcons = Libraries.IconExtractor.SplitIcon(indexIcon);
+                indexIcon.Dispose();
             }
             catch
             {

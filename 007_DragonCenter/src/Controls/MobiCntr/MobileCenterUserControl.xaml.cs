@@ -164,7 +164,7 @@ namespace Dragon_Center.Controls.MobiCntr
         }        
 
         /// <summary>
-        /// Convert from Bitmap to ImageSource
+        /// Convert from Bitmap to ImageSource, then dispose the Bitmap
         /// </summary>
         /// <param name="bitmap"></param>
         /// <returns></returns>
@@ -173,6 +173,7 @@ namespace Dragon_Center.Controls.MobiCntr
             BitmapImage bitmapImage = new BitmapImage();
             try
             {
+                using (bitmap)
                 using (System.IO.MemoryStream memory = new System.IO.MemoryStream())
                 {
                     bitmap.Save(memory, System.Drawing.Imaging.ImageFormat.Bmp);
