@@ -3,6 +3,8 @@ using IronCity.Core.Client.Launcher;
 using IronCity.Common;
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Reflection;
 using System.ServiceModel;
 
 namespace XtuUiLauncher
@@ -10,6 +12,8 @@ namespace XtuUiLauncher
 	[ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
 	public class UiLauncherService : IXtuUiLauncher
 	{
+		private static readonly string LauncherFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar;
+
 		private IProcessLibrary processLauncher;
 
 		public UiLauncherService()
@@ -22,8 +26,8 @@ namespace XtuUiLauncher
 			Log.LogInformation(@"TryShellExecute Called - Exec: {0}, Args: {1}", shellExec, args);
 			try
 			{
-				// Just shell whatever it gave us: if this doesn't work somehow because of malicious intent (e.g. malicios code injection)
-				// it means bigger problems than just here - at this point we're probably in another process already either escaped or knocked out.
+				// Shell only a program in the launcher's folder, where PerfTune.exe sits
+				shellExec = InLauncherFolder(shellExec);
 				Process launched = Process.Start(new ProcessStartInfo(shellExec, args) { UseShellExecute = true });
 				if (launched == null)
 				{
@@ -56,6 +60,7 @@ namespace XtuUiLauncher
 
 			try
 			{
+				path = InLauncherFolder(path);
 				uint windowSudoFlag = suppressWindow ? (uint)1 : (uint)0;
 				Process launched = processLauncher.LaunchProcess(path, args, windowSudoFlag);
 
@@ -77,6 +82,18 @@ namespace XtuUiLauncher
 				pid = -1;
 				return false;
 			}
+		}
+
+		/// <summary>The program's full path, resolved against the launcher's folder; throws when it lies outside that folder.</summary>
+		private static string InLauncherFolder(string program)
+		{
+			string fullPath = Path.GetFullPath(Path.Combine(LauncherFolder, program));
+			if (!fullPath.StartsWith(LauncherFolder, StringComparison.OrdinalIgnoreCase))
+			{
+				throw new UnauthorizedAccessException(program + " is not in the launcher's folder");
+			}
+
+			return fullPath;
 		}
 	}
 }

@@ -49,12 +49,17 @@ namespace Tests.XtuUiLauncher
         public void Service_StartsProcessesAndReturnsTheirPid()
         {
             var service = new UiLauncherService();
+            var perfTune = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PerfTune.exe");
             int pid;
 
-            Assert.True(service.TryStartProcess("/bin/sleep", "0", true, out pid));
+            Assert.True(service.TryStartProcess(perfTune, "--exit=0", true, out pid));
             Assert.True(pid > 0);
-            Assert.True(service.TryShellExecute("/bin/sleep", "0", false, out pid));
+            Assert.True(service.TryShellExecute(perfTune, "--exit=0", false, out pid));
             Assert.True(pid > 0);
+
+            // Only programs in the launcher's folder are started
+            Assert.False(service.TryStartProcess("/bin/sleep", "0", true, out pid));
+            Assert.False(service.TryShellExecute("/bin/sleep", "0", false, out pid));
 
             Assert.False(service.TryStartProcess("/no/such/program", "", false, out pid));
             Assert.Equal(-1, pid);
