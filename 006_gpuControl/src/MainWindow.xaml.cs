@@ -59,14 +59,14 @@ namespace gpuControl
                 gpu = Int32.Parse(args[1]);
                 memory = Int32.Parse(args[2]);
             }
-            else if(args.Length == 1)
+            else if(args.Length < 3)
             {
                 Close();
                 return;
             }
             else
             {
-                // Reached for any count but one or three; args[1] and args[2] are still the
+                // Reached for more than two arguments; args[1] and args[2] are still the
                 // offsets, and the sleep holds this thread ten seconds before the window appears.
                 gpu = Int32.Parse(args[1]);
                 memory = Int32.Parse(args[2]);
