@@ -21,12 +21,12 @@ namespace TwiceRestart
     /// </summary>
     public partial class MainWindow: Window
     {
-        private Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
+        internal static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             // Resources must be named TwiceRestart.Dll.<simple name>.dll. A null return lets the
             // normal load failure happen.
             var dllName = "TwiceRestart.Dll." + new AssemblyName(args.Name).Name + ".dll";
-            using (var stream = GetType().Assembly.GetManifestResourceStream(dllName))
+            using (var stream = typeof(MainWindow).Assembly.GetManifestResourceStream(dllName))
             {
                 if (stream == null)
                 {
@@ -40,9 +40,6 @@ namespace TwiceRestart
 
         public MainWindow()
         {
-            // Registered before the task and management types are used, so DLLs embedded as
-            // resources can load.
-            AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
             var args = Environment.GetCommandLineArgs();
             // Any extra argument, whatever its value, selects schedule-and-exit mode, because
             // args[0] is the program path.
