@@ -139,13 +139,16 @@ namespace TwiceRestart
             var siModelName = "";
             try
             {
-                var searcher = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
-                foreach (ManagementObject currentObject in searcher.Get())
+                using (var searcher = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct"))
+                using (var results = searcher.Get())
                 {
-                    // Only the first instance is read. The result stays empty on error or when no
-                    // instance is returned.
-                    siModelName = Convert.ToString(currentObject["Name"]);
-                    break;
+                    foreach (ManagementObject currentObject in results)
+                    {
+                        // Only the first instance is read. The result stays empty on error or when no
+                        // instance is returned.
+                        siModelName = Convert.ToString(currentObject["Name"]);
+                        break;
+                    }
                 }
             }
             catch (Exception)
