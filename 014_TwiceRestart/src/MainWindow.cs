@@ -141,14 +141,12 @@ namespace TwiceRestart
             {
                 using (var searcher = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct"))
                 using (var results = searcher.Get())
+                foreach (ManagementObject currentObject in results)
                 {
-                    foreach (ManagementObject currentObject in results)
-                    {
-                        // Only the first instance is read. The result stays empty on error or when no
-                        // instance is returned.
-                        siModelName = Convert.ToString(currentObject["Name"]);
-                        break;
-                    }
+                    // Only the first instance is read. The result stays empty on error or when no
+                    // instance is returned.
+                    siModelName = Convert.ToString(currentObject["Name"]);
+                    break;
                 }
             }
             catch (Exception)
